@@ -1,0 +1,48 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+
+public class IndicatorAnger : MonoBehaviour {
+
+    [SerializeField]
+    public RectTransform rectTransform;
+    public Image BeckIndicator;
+    public Image AngerIndicator;
+
+    [SerializeField]
+    public Image Indicator;
+
+    [SerializeField]
+    public Animator animator;
+
+    private Color color = new Color (1f, 1f, 1f, 0);
+
+    private bool visibl = true;
+
+    void Start () {
+    }
+    
+    void Update () {
+    }
+
+    public void SetPosition (Vector3 posCar) {
+        posCar.y += 1.5f;
+        rectTransform.position = Camera.main.WorldToScreenPoint (posCar);
+        if (!visibl) {
+            BeckIndicator.enabled = true;
+            AngerIndicator.enabled = true;
+            Indicator.gameObject.SetActive (true);
+        }
+    }
+
+    public void UpdateIndicator (float AngerTim) {
+        color.a = 0.2f * AngerTim;
+        Indicator.color = Color.Lerp (Color.green, Color.red, 0.16f * AngerTim);
+    }
+
+    public void Hide () {
+        BeckIndicator.enabled = false;
+        AngerIndicator.enabled = false;
+        Indicator.gameObject.SetActive (false);
+    }
+}
