@@ -32,6 +32,7 @@ public class IndicatorAnger : MonoBehaviour {
             BeckIndicator.enabled = true;
             AngerIndicator.enabled = true;
             Indicator.gameObject.SetActive (true);
+            visibl = true;
         }
     }
 
@@ -44,5 +45,6 @@ public class IndicatorAnger : MonoBehaviour {
         BeckIndicator.enabled = false;
         AngerIndicator.enabled = false;
         Indicator.gameObject.SetActive (false);
+        visibl = false;
     }
 }

@@ -34,6 +34,7 @@ public class SoundsController : MonoBehaviour {
             else {
                 accident = true;
                 audioSource.PlayOneShot (ListAudio [UnityEngine.Random.Range (0, 2)]);
+                return;
             }
         }
         idAudio++;
