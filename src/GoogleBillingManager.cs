@@ -117,7 +117,7 @@ public class GoogleBillingManager : MonoBehaviour {
 
             //Auto consume unconsumed products now
             foreach(GooglePurchaseTemplate purchase in SA_Singleton<AndroidInAppPurchaseManager>.instance.inventory.purchases) {
-                if(SA_Singleton<AndroidInAppPurchaseManager>.instance.inventory.IsProductPurchased(PURCHAS_TEST)) {
+                if(SA_Singleton<AndroidInAppPurchaseManager>.instance.inventory.IsProductPurchased(purchase.SKU)) {
                     consume(purchase.SKU);
                 }
             }
