@@ -53,6 +53,8 @@ namespace UnityEngine {
             Attach((Component)Activator.CreateInstance(place));
             foreach (Type t in types.Where(t => t != place))
                 Attach((Component)Activator.CreateInstance(t));
+            if (!Engine.building)
+                Engine.Wake(this);
         }
 
         GameObject() => Engine.objects.Add(this);
