@@ -15,9 +15,10 @@ namespace UnityEngine {
 
         internal override (Vector3, Vector3) Bounds {
             get {
+                // a turn about the up axis leaves the height alone
                 Quaternion r = transform.rotation;
-                Vector3 c = transform.position + r * center, x = r * new Vector3(size.x / 2, 0, 0), y = r * new Vector3(0, size.y / 2, 0), z = r * new Vector3(0, 0, size.z / 2);
-                var e = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+                Vector3 c = transform.position + r * center, x = r * new Vector3(size.x / 2, 0, 0), z = r * new Vector3(0, 0, size.z / 2);
+                var e = new Vector3(Math.Abs(x.x) + Math.Abs(z.x), size.y / 2, Math.Abs(x.z) + Math.Abs(z.z));
                 return (c - e, c + e);
             }
         }
