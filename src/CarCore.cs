@@ -158,6 +158,8 @@ public class CarCore : MonoBehaviour
         }
         else if (other.tag == "EndPoint")
         {
+            if (indicatorAnger)
+                Destroy(indicatorAnger.gameObject);
             Destroy( gameObject);
         }
     }

@@ -101,8 +101,13 @@ public class GameCore : MonoBehaviour {
 
 
 
+    bool crashed;
+
     public void GamesOver()
     {
+        if (crashed)
+            return;
+        crashed = true;
         if (PlayerPrefs.GetInt("Ads", 0) == 0)
         {
             GoogleAdMobManager.GetInstance().BannerDestrouy();

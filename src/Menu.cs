@@ -71,6 +71,7 @@ public class Menu : MonoBehaviour {
     public void GoToMenu () {
         SoundsController.myAddress.PlayOneShot (1);
         GoogleAdMobManager.GetInstance ().BannerDestrouy ();
+        Time.timeScale = 1;
         Application.LoadLevel (0);
     }
 

@@ -17,8 +17,10 @@ public class SoundsController : MonoBehaviour {
     private bool accident = false;
 
     void Awake () {
-        if (myAddress != null)
+        if (myAddress != null) {
             Destroy (gameObject);
+            return;
+        }
         myAddress = this;
         DontDestroyOnLoad (gameObject);
     }

@@ -30,7 +30,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void A_crash_plays_one_crash_sound_stops_the_cars_removes_the_banner_shows_one_interstitial_and_the_game_over_window() {
+    public void A_crash_plays_one_crash_sound_stops_the_cars_removes_the_banner_shows_one_interstitial_and_the_game_over_window_once() {
         PlayerPrefs.SetInt("BestScore_Level1", 0);
         PlayerPrefs.SetInt("Ads", 0);
         Play.Level();
@@ -48,6 +48,7 @@ public class LevelTests {
         var afterCrash = Play.Cars();
         Assert.Equal(0, Play.Count(Play.Do("wait 3"), "interstitial shown"));
         Assert.Empty(Play.Cars().Except(afterCrash));
+        Assert.DoesNotContain(Engine.routines, r => r.owner == GameCore.myAddress && r.invoke);
     }
 
     [Fact]
@@ -88,15 +89,15 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Restart_reloads_the_level_and_menu_removes_the_banner_and_loads_the_menu() {
+    public void Restart_reloads_the_level_and_menu_from_pause_removes_the_banner_and_loads_the_running_menu() {
         Play.Level();
         GameCore before = GameCore.myAddress;
         Assert.Contains("sound click", Play.Do("HUD RestartGame", "wait 0.04"));
         Assert.True(before == null && GameCore.myAddress != null);
         int banner = Play.Find<GoogleAdMobManager>("GoogleAdMobManager").banner1.id;
-        string printed = Play.Do("HUD GoToMenu", "wait 0.02");
+        string printed = Play.Do("HUD ShowPauseMenu", "HUD GoToMenu", "wait 0.02");
         Assert.Contains($"banner {banner} destroyed", printed);
         Assert.Contains("sound click", printed);
-        Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.Equal(("Menu", 1f), (Application.loadedLevelName, Time.timeScale));
     }
 }
