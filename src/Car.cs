@@ -11,7 +11,7 @@ public class Car : MonoBehaviour
     public Transform point2;
     public Vector3 pt;
     public float ugol;
-    bool b;
+    bool turning;
     public int SEGMENT_COUNT;
 
 
@@ -27,7 +27,7 @@ public class Car : MonoBehaviour
         {
             transform.position += transform.forward * speed * Time.deltaTime;
         }
-        if (b)
+        if (turning)
         {
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(triger.position - transform.position), 1.5f * Time.deltaTime);
         }
@@ -36,7 +36,7 @@ public class Car : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         print(5);
-        b = true;
+        turning = true;
     }
 
     private void OnDrawGizmos()

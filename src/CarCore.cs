@@ -14,7 +14,7 @@ public class CarCore : MonoBehaviour
     float PatienceTime;
     IndicatorAnger indicatorAnger;
     public bool Ambulance;
-    bool gutok;
+    bool honked;
     bool bothered;
 
     private void Awake()
@@ -48,10 +48,10 @@ public class CarCore : MonoBehaviour
                 {
                     bothered = true;
                 }
-                if (PatienceTime > 3 && !gutok && Random.Range(0, 30) == 0)
+                if (PatienceTime > 3 && !honked && Random.Range(0, 30) == 0)
                 {
                     SoundsController.myAddress.Bibip();
-                    gutok = true;
+                    honked = true;
                 }
             }
         }

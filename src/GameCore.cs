@@ -115,15 +115,15 @@ public class GameCore : MonoBehaviour {
         Invoke("gamesOver", 0.25f);
     }
 
-    bool baer = true;
+    bool loadInterstitial = true;
 
     void gamesOver()
     {
         StopAllCoroutines();
 
-        if (baer && PlayerPrefs.GetInt("Ads", 0) == 0)
+        if (loadInterstitial && PlayerPrefs.GetInt("Ads", 0) == 0)
         {
-            baer = false;
+            loadInterstitial = false;
             GoogleAdMobManager.GetInstance().LoadInterstitialAd();
         }
 
