@@ -67,7 +67,7 @@ public class CarCore : MonoBehaviour
         fwd = RayPoint.forward.normalized;
         if (Physics.Raycast(RayPoint.position, fwd, out Hit, 4f, layerMask))
         {
-            if (OTag())
+            if (IsObstacle())
             {
                 if (mc_MoveCar.curState == MoveCar.StateOfCar.Move)
                 {
@@ -108,7 +108,7 @@ public class CarCore : MonoBehaviour
         }
     }
 
-    bool OTag()
+    bool IsObstacle()
     {
         string tag = Hit.transform.tag;
         if (tag == "Car")

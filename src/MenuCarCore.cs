@@ -42,7 +42,7 @@ public class MenuCarCore : MonoBehaviour {
 
         if (Physics.Raycast (RayPoint.position, fwd, out Hit, 4, layerMask)) {
 
-            if (OTag (Hit.transform.tag)) {
+            if (IsObstacle (Hit.transform.tag)) {
                 if (mc_MoveCar.curState == MoveCar.StateOfCar.Move) {
                     mc_MoveCar.SetStateCar (MoveCar.StateOfCar.SlowDown);
                 } else {
@@ -56,7 +56,7 @@ public class MenuCarCore : MonoBehaviour {
         }
     }
 
-    private bool OTag (string tag) {
+    private bool IsObstacle (string tag) {
         if (tag == "Car") {
             return true;
         }
