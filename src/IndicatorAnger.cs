@@ -17,7 +17,7 @@ public class IndicatorAnger : MonoBehaviour {
 
     private Color color = new Color (1f, 1f, 1f, 0);
 
-    private bool visibl = true;
+    private bool visible = true;
 
     void Start () {
     }
@@ -28,23 +28,23 @@ public class IndicatorAnger : MonoBehaviour {
     public void SetPosition (Vector3 posCar) {
         posCar.y += 1.5f;
         rectTransform.position = Camera.main.WorldToScreenPoint (posCar);
-        if (!visibl) {
+        if (!visible) {
             BeckIndicator.enabled = true;
             AngerIndicator.enabled = true;
             Indicator.gameObject.SetActive (true);
-            visibl = true;
+            visible = true;
         }
     }
 
-    public void UpdateIndicator (float AngerTim) {
-        color.a = 0.2f * AngerTim;
-        Indicator.color = Color.Lerp (Color.green, Color.red, 0.16f * AngerTim);
+    public void UpdateIndicator (float angerTime) {
+        color.a = 0.2f * angerTime;
+        Indicator.color = Color.Lerp (Color.green, Color.red, 0.16f * angerTime);
     }
 
     public void Hide () {
         BeckIndicator.enabled = false;
         AngerIndicator.enabled = false;
         Indicator.gameObject.SetActive (false);
-        visibl = false;
+        visible = false;
     }
 }
