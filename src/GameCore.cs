@@ -60,7 +60,7 @@ public class GameCore : MonoBehaviour {
         List<int> list = GetRandomPath(NumPath);
         for (int i = 0; i < NumPath; i++)
         {
-            GameObject go = Instantiate(GetCar(), ListPath[list[i]].StartPoint.position, ListPath[list[i]].StartPoint.rotation) as GameObject;
+            GameObject go = Instantiate(GetCar(), ListPath[list[i]].StartPoint.position, ListPath[list[i]].StartPoint.rotation);
             go.GetComponent<CarCore>().Init(ListPath[list[i]].GetPath());
         }
     }

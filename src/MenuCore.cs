@@ -83,7 +83,7 @@ public class MenuCore : MonoBehaviour {
     }
 
     void CreateCar () {
-        GameObject go = Instantiate (GetCar (), ListPath[curPath].StartPoint.position, ListPath[curPath].StartPoint.rotation) as GameObject;
+        GameObject go = Instantiate (GetCar (), ListPath[curPath].StartPoint.position, ListPath[curPath].StartPoint.rotation);
         go.GetComponent<MenuCarCore> ().Init (ListPath[curPath].GetPath ());
         curPath++;
         if (curPath == ListPath.Count)

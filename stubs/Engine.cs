@@ -16,18 +16,18 @@ namespace UnityEngine {
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => o != null;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate(original, (original as GameObject).transform.position, (original as GameObject).transform.rotation);
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, (original as GameObject).transform.position, (original as GameObject).transform.rotation);
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = ((GameObject)original).CopyTree(null, map);
+            GameObject copy = (original as GameObject).CopyTree(null, map);
             copy.name += "(Clone)";
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             foreach (var c in map.Values.OfType<MonoBehaviour>())
                 c.Remap(map);
             Engine.Wake(copy);
-            return copy;
+            return (T)(Object)copy;
         }
 
         internal object CloneMembers() => MemberwiseClone();

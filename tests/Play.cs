@@ -33,7 +33,7 @@ static class Play {
     public static CarCore Send(int path, bool ambulance = false) {
         GameCore core = GameCore.myAddress;
         Transform start = core.ListPath[path].StartPoint;
-        var car = (GameObject)Object.Instantiate(ambulance ? core.ListSpecialCar[0] : core.ListCar[0], start.position, start.rotation);
+        var car = Object.Instantiate(ambulance ? core.ListSpecialCar[0] : core.ListCar[0], start.position, start.rotation);
         car.GetComponent<CarCore>().Init(core.ListPath[path].GetPath());
         return car.GetComponent<CarCore>();
     }
